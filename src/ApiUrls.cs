@@ -7,7 +7,10 @@ using System.Net.Http;
 /// </summary>
 public static class ApiUrls
 {
-    public static string Base = "https://installer-api.example";
+    /// <summary>
+    /// The environment variable V1INSTALLER_API_BASE points the installer at another server.
+    /// </summary>
+    public static string Base = Environment.GetEnvironmentVariable("V1INSTALLER_API_BASE") ?? "https://installer-api.example";
 
     public static readonly string ApiAuthKey = "<API_AUTH_KEY>";
 

@@ -26,5 +26,24 @@ namespace V1Installer
             parentForm.Controls.Add(this);
             this.Show();
         }
+
+        /// <summary>
+        /// Adds the controls one below the other, each centered once the page has its final width.
+        /// </summary>
+        protected void AddStacked(params Control[] controls)
+        {
+            var top = 15;
+
+            foreach (var control in controls)
+            {
+                control.Top = top;
+
+                top += control.Height + 10;
+            }
+
+            Controls.AddRange(controls);
+
+            Load += (sender, e) => DesignHelper.CenterControl(this, controls);
+        }
     }
 }
