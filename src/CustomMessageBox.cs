@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Windows.Forms;
 
 namespace V1Installer
@@ -26,11 +27,19 @@ namespace V1Installer
 
             AcceptButton = btnOk;
 
+            // The content's padding becomes the space around it: Mono draws no text in a LinkLabel
+            // that has padding of its own.
+            var margin = content.Padding;
+
+            content.Padding = Padding.Empty;
+
             content.Size = content.PreferredSize;
 
-            btnOk.Top = content.Bottom + 10;
+            content.Location = new Point(margin.Left, margin.Top);
 
-            ClientSize = new System.Drawing.Size(Math.Max(content.Width, 200), btnOk.Bottom + 15);
+            btnOk.Top = content.Bottom + margin.Bottom;
+
+            ClientSize = new Size(Math.Max(content.Right + margin.Right, 200), btnOk.Bottom + 15);
 
             DesignHelper.CenterControl(this, btnOk);
 

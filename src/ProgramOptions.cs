@@ -10,7 +10,7 @@ namespace V1Installer
     /// </summary>
     public class ProgramOptions : BaseWindow
     {
-        public Size FormSize = new Size(300, 330);
+        public Size FormSize = new Size(300, 300);
 
         public ProgramOptions(Panel containerPanel) : base(containerPanel)
         {

@@ -10,7 +10,7 @@ namespace V1Installer
     /// </summary>
     public class Registration : BaseWindow
     {
-        public Size FormSize = new Size(300, 440);
+        public Size FormSize = new Size(300, 360);
 
         private readonly TextBox txtLicense = new TextBox { Width = 200 };
 
