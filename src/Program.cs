@@ -315,7 +315,6 @@ namespace V1Installer
 
         public static async Task Install(Uri installerIri, Action<string> statusUpdate)
         {
-            await DeleteBundlePaths();
             var blobContainerClient = new Azure.Storage.Blobs.BlobContainerClient(installerIri);
             var installerBlob = blobContainerClient.GetBlobs().Where(b => b.Name.Contains(".zip")).OrderByDescending(b => b.Properties.CreatedOn).First();
             var latestVersionNumber = installerBlob.Name.Replace(".zip", "");
@@ -339,6 +338,9 @@ namespace V1Installer
                 PrintTime(DateTime.Now, ct, "Version " + latestVersionNumber + " Downloading - ", statusUpdate),
                 blockBlob.DownloadToAsync(dl));
                 cts.Cancel();
+
+                // The installed version is read from the bundle, so it is removed only to be replaced.
+                await DeleteBundlePaths();
 
                 //extract to v1 plugin folder
                 statusUpdate("Version " + latestVersionNumber + " Installing");
