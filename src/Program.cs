@@ -96,14 +96,7 @@ namespace V1Installer
                         FreeConsole();
                         Application.EnableVisualStyles();
                         Application.SetCompatibleTextRenderingDefault(false);
-                        var content = new Panel();
-
-                        var programOptions = new ProgramOptions(content);
-                        MainForm.Instance = new MainForm();
-                        MainForm.Instance.ShowWindow(programOptions, programOptions.FormSize);
-
-                        content.Dock = DockStyle.Fill;
-                        MainForm.Instance.Controls.Add(content);
+                        CreateMainWindow();
 
                         Application.Run(MainForm.Instance);
                     }
@@ -121,6 +114,21 @@ namespace V1Installer
             {
                 HandleRevitIsOpenCliException(e);
             }
+        }
+
+        /// <summary>
+        /// The window that run shows: MainForm hosting the options page.
+        /// </summary>
+        public static void CreateMainWindow()
+        {
+            var content = new Panel();
+
+            var programOptions = new ProgramOptions(content);
+            MainForm.Instance = new MainForm();
+            MainForm.Instance.ShowWindow(programOptions, programOptions.FormSize);
+
+            content.Dock = DockStyle.Fill;
+            MainForm.Instance.Controls.Add(content);
         }
 
         public static void HandleRevitIsOpenCliException(Exception e)

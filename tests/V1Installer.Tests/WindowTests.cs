@@ -13,12 +13,8 @@ namespace V1Installer.Tests
         [Fact]
         public void Run_InstallOpensTheRegistration_AndBackReturnsToTheOptions()
         {
-            var content = new Panel();
-            var programOptions = new ProgramOptions(content);
-            MainForm.Instance = new MainForm();
-            MainForm.Instance.ShowWindow(programOptions, programOptions.FormSize);
-            content.Dock = DockStyle.Fill;
-            MainForm.Instance.Controls.Add(content);
+            Program.CreateMainWindow();
+            var programOptions = Assert.IsType<ProgramOptions>(MainForm.FormStack.Peek());
 
             Click(programOptions, "Install for Me");
 
