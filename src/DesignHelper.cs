@@ -15,6 +15,8 @@ namespace V1Installer
             {
                 Text = Text,
 
+                Font = Font,
+
                 ForeColor = ForeColor == default ? Color.Black : ForeColor,
 
                 BackColor = BackColor == default ? SystemColors.Control : BackColor,
@@ -31,6 +33,8 @@ namespace V1Installer
             var btn = new Button
             {
                 Text = Text,
+
+                Font = Font,
 
                 Width = Width,
 

@@ -18,9 +18,9 @@ namespace V1Installer
 
         private void PostInstallConfirmation_Load(object sender, EventArgs e)
         {
-            DesignHelper.CenterControl(this, new Control[] { this.TORNEREXLogo, this.lblDownloadCompleted, this.btnClose });
-
             lblDownloadCompleted.Text = this._confirmationMessage;
+
+            DesignHelper.CenterControl(this, new Control[] { this.TORNEREXLogo, this.lblDownloadCompleted, this.btnClose });
         }
 
         private void btnClose_Click(object sender, EventArgs e)

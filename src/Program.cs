@@ -168,7 +168,7 @@ namespace V1Installer
         {
             var registryKey = GetKey();
             await DeleteBundlePaths();
-            UpdateUninstaller(null, null, true, Globals.IsAllUsers);
+            UpdateUninstaller(Globals.PluginPathAllUsers + "\\" + Path.GetFileName(Globals.AssemblyPath), null, true, Globals.IsAllUsers);
 
             if (Globals.DeleteAfterUninstall)
             {
@@ -207,11 +207,11 @@ namespace V1Installer
         }
         public static async Task TryDeleteInstallerExe(string bundlePath)
         {
-            await Task.Run(() =>
+            await Task.Run(async () =>
             {
                 try
                 {
-                    Directory.GetParent(bundlePath).GetFiles("TORNEREX*Installer*.exe").Where(file => !string.Equals(file.FullName, Application.ExecutablePath, StringComparison.OrdinalIgnoreCase)).ToList().ForEach(async file => await DeleteFile(file.FullName));
+                    await Task.WhenAll(Directory.GetParent(bundlePath).GetFiles("TORNEREX*Installer*.exe").Where(file => !string.Equals(file.FullName, Application.ExecutablePath, StringComparison.OrdinalIgnoreCase)).Select(file => DeleteFile(file.FullName)));
                 }
                 catch { }
             });
@@ -258,16 +258,20 @@ namespace V1Installer
 
         public static string SetKey(string value)
         {
-            RegistryKey key = Registry.CurrentUser.CreateSubKey(ApiUrls.SubKey);
-            key.SetValue(ApiUrls.KeyName, value);
+            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(ApiUrls.SubKey))
+            {
+                key.SetValue(ApiUrls.KeyName, value);
+            }
             return value;
         }
 
         public static string GetKey()
         {
-            var key = Registry.CurrentUser.CreateSubKey(ApiUrls.SubKey);
-            var value = key?.GetValue(ApiUrls.KeyName);
-            return value != null ? value.ToString() : null;
+            using (var key = Registry.CurrentUser.OpenSubKey(ApiUrls.SubKey))
+            {
+                var value = key?.GetValue(ApiUrls.KeyName);
+                return value != null ? value.ToString() : null;
+            }
         }
 
         public static async Task<bool> ValidateInstallWithLicenseKeyDeparmentAndRole(string enteredLicenseKey, string enteredDepartment, string enteredRole, string enteredEmail, string enteredTrialName, string enteredTrialCompany, string enteredTrialAddress, string enteredTrialAgreementUrl, bool cli = false)
@@ -342,10 +346,12 @@ namespace V1Installer
 
                 var cts = new CancellationTokenSource();
                 var ct = cts.Token;
+                var download = blockBlob.DownloadToAsync(dl);
                 await Task.WhenAny(
                 PrintTime(DateTime.Now, ct, "Version " + latestVersionNumber + " Downloading - ", statusUpdate),
-                blockBlob.DownloadToAsync(dl));
+                download);
                 cts.Cancel();
+                await download;
 
                 // The installed version is read from the bundle, so it is removed only to be replaced.
                 await DeleteBundlePaths();
@@ -440,7 +446,7 @@ namespace V1Installer
 
         private static void DeleteThisExe()
         {
-            var file = System.IO.Path.Combine(System.IO.Path.GetTempFileName(), System.IO.Path.GetTempFileName() + ".cmd");
+            var file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.IO.Path.GetRandomFileName() + ".cmd");
             var pathtodelete = Application.ExecutablePath;
 
             System.IO.StreamWriter cmdDeleteMyself = new System.IO.StreamWriter(file);
@@ -508,12 +514,16 @@ namespace V1Installer
                 }
             }
 
-            // Run as admin:  place the EXE path in 'AppCompatFlags\Layers' and set the 'RUNASADMIN' flag.
+            // Run as admin:  place the EXE path in 'AppCompatFlags\Layers' and set the 'RUNASADMIN' flag. Removing takes it out again.
             using (var ak = TryGetCreateSubKey(Registry.CurrentUser, @"SOFTWARE\Microsoft\Windows NT\CurrentVersion\AppCompatFlags\Layers"))
             {
                 try
                 {
-                    if (runAsAdmin)
+                    if (remove)
+                    {
+                        ak.DeleteValue(uninstallerExePath, false);
+                    }
+                    else if (runAsAdmin)
                     {
                         ak.SetValue(uninstallerExePath, "^ RUNASADMIN");
                     }

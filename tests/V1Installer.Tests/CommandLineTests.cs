@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.IO;
 using Xunit;
 
@@ -73,18 +74,27 @@ namespace V1Installer.Tests
         }
 
         [Fact]
-        public void Uninstall_DeletesTheBundle()
+        public void Uninstall_DeletesTheBundle_AndPassesAnInstallerThatCannotBeDeleted()
         {
             var home = StandIns.NewFolder();
             var plugins = Path.Combine(home, ".config", "Autodesk", "ApplicationPlugins");
             Directory.CreateDirectory(Path.Combine(plugins, "TORNEREX.bundle", "Contents"));
             File.WriteAllText(Path.Combine(plugins, "TORNEREX Revit Installer.exe"), "");
+            var locked = Path.Combine(plugins, "TORNEREX Old Installer.exe");
+            File.WriteAllText(locked, "");
+            Process.Start("chattr", "+i \"" + locked + "\"").WaitForExit();
+            try
+            {
+                var (exitCode, output) = standIns.Run(home, null, "uninstall");
 
-            var (exitCode, output) = standIns.Run(home, null, "uninstall");
-
-            Assert.Equal(0, exitCode);
-            Assert.Contains("Uninstall Complete", output);
-            Assert.Empty(Directory.GetFileSystemEntries(plugins));
+                Assert.Equal(0, exitCode);
+                Assert.Contains("Uninstall Complete", output);
+                Assert.Equal(new[] { locked }, Directory.GetFileSystemEntries(plugins));
+            }
+            finally
+            {
+                Process.Start("chattr", "-i \"" + locked + "\"").WaitForExit();
+            }
         }
     }
 }

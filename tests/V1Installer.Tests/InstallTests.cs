@@ -1,3 +1,4 @@
+using Azure;
 using Azure.Storage.Blobs;
 using Azure.Storage.Blobs.Models;
 using Microsoft.Win32;
@@ -18,6 +19,8 @@ namespace V1Installer.Tests
     [Collection("StandIns")]
     public class InstallTests
     {
+        private const string LayersKey = @"SOFTWARE\Microsoft\Windows NT\CurrentVersion\AppCompatFlags\Layers";
+
         private const string UninstallEntry = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\{ab56d941-1d2d-4bf2-b7d3-13e20033f976}";
 
         [Fact]
@@ -63,6 +66,45 @@ namespace V1Installer.Tests
             await Assert.ThrowsAsync<IOException>(() => Program.Install(containerUri, s => { }));
 
             Assert.False(File.Exists(Path.Combine(Globals.PluginPathCurrentUser, "..", "outside.txt")));
+        }
+
+        [Fact]
+        public async Task Install_KeepsTheInstalledBundle_WhenTheDownloadFails()
+        {
+            var containerUri = await CreateContainer(new Dictionary<string, byte[]> { { "TORNEREX.bundle/Contents/TORNEREX.dll", new byte[1] } }, "2");
+            var blob = new BlobClient("UseDevelopmentStorage=true", containerUri.Segments[2], "2.zip");
+            Globals.SetInstallPluginPath(false);
+            Directory.CreateDirectory(Path.GetDirectoryName(Globals.TestDllPathCurrentUser));
+            File.WriteAllBytes(Globals.TestDllPathCurrentUser, new byte[1]);
+
+            // The version is removed from storage as its download starts.
+            await Assert.ThrowsAsync<RequestFailedException>(() => Program.Install(containerUri, s => { if (s == "Version 2 Downloading") blob.Delete(); }));
+
+            Assert.True(File.Exists(Globals.TestDllPathCurrentUser));
+            Directory.Delete(Globals.BundlePathCurrentUser, true);
+        }
+
+        [Fact]
+        public async Task Uninstall_ForAllUsers_RemovesTheRunAsAdminFlag()
+        {
+            var dll = File.ReadAllBytes(typeof(InstallTests).Assembly.Location);
+            var containerUri = await CreateContainer(new Dictionary<string, byte[]> { { "TORNEREX.bundle/Contents/TORNEREX.dll", dll } }, "10");
+            Globals.SetInstallPluginPath(true);
+            await Program.Install(containerUri, s => { });
+            var uninstaller = Globals.PluginPathAllUsers + "\\V1Installer.exe";
+            using (var layers = Registry.CurrentUser.OpenSubKey(LayersKey))
+            {
+                Assert.Equal("^ RUNASADMIN", layers.GetValue(uninstaller));
+            }
+
+            await Program.Uninstall();
+
+            Assert.False(Directory.Exists(Globals.BundlePathAllUsers));
+            using (var layers = Registry.CurrentUser.OpenSubKey(LayersKey))
+            {
+                Assert.Null(layers.GetValue(uninstaller));
+                Assert.Null(layers.GetValue(null));
+            }
         }
 
         /// <summary>
