@@ -33,7 +33,7 @@ namespace V1Installer
                 Parser.Default.ParseArguments<ListOptions, InstallOptions, UninstallOptions, UpdateOptions, RunOptions>(args)
                 .WithParsed<ListOptions>(options =>
                 {
-                    DisaplyDepartmentsAndRoles();
+                    DisplayDepartmentsAndRoles();
                 })
                 .WithParsed<InstallOptions>(options =>
                 {
@@ -44,7 +44,7 @@ namespace V1Installer
                         return;
                     }
 
-                    if (ValidateInstallWithLicenseKeyDeparmentAndRole(options.License, options.Department, options.Role, options.Email, null, null, null, null, true).Result)
+                    if (ValidateInstallWithLicenseKeyDepartmentAndRole(options.License, options.Department, options.Role, options.Email, null, null, null, null, true).Result)
                     {
                         if (options.PersistRegisterOnly.Trim().ToUpper() == "Y")
                         {
@@ -57,7 +57,7 @@ namespace V1Installer
                     }
                     else
                     {
-                        DisaplyDepartmentsAndRoles();
+                        DisplayDepartmentsAndRoles();
                         WriteConsoleError();
                     }
                 })
@@ -166,7 +166,7 @@ namespace V1Installer
 
         public static async Task<bool> Uninstall()
         {
-            var registryKey = GetKey();
+            var registrationId = GetKey();
             await DeleteBundlePaths();
             UpdateUninstaller(Globals.PluginPathAllUsers + "\\" + Path.GetFileName(Globals.AssemblyPath), null, true, Globals.IsAllUsers);
 
@@ -175,7 +175,7 @@ namespace V1Installer
                 DeleteThisExe();
             }
 
-            if (registryKey != null)
+            if (registrationId != null)
             {
                 Registry.CurrentUser.DeleteSubKeyTree(ApiUrls.SubKey);
                 return true;
@@ -274,20 +274,20 @@ namespace V1Installer
             }
         }
 
-        public static async Task<bool> ValidateInstallWithLicenseKeyDeparmentAndRole(string enteredLicenseKey, string enteredDepartment, string enteredRole, string enteredEmail, string enteredTrialName, string enteredTrialCompany, string enteredTrialAddress, string enteredTrialAgreementUrl, bool cli = false)
+        public static async Task<bool> ValidateInstallWithLicenseKeyDepartmentAndRole(string enteredLicenseKey, string enteredDepartment, string enteredRole, string enteredEmail, string enteredTrialName, string enteredTrialCompany, string enteredTrialAddress, string enteredTrialAgreementUrl, bool cli = false)
         {
             try
             {
-                var isRegisterd = await ApiPostRegister(enteredLicenseKey, enteredDepartment, enteredRole, enteredEmail, enteredTrialName, enteredTrialCompany, enteredTrialAddress, enteredTrialAgreementUrl);
-                if (isRegisterd.Success)
+                var registration = await ApiPostRegister(enteredLicenseKey, enteredDepartment, enteredRole, enteredEmail, enteredTrialName, enteredTrialCompany, enteredTrialAddress, enteredTrialAgreementUrl);
+                if (registration.Success)
                 {
-                    SetKey(isRegisterd.Result.Id);
+                    SetKey(registration.Result.Id);
                     return true;
                 }
                 else
                 {
-                    if (cli) { Write(isRegisterd.Message); }
-                    else { ShowUIError(isRegisterd.Message); }
+                    if (cli) { Write(registration.Message); }
+                    else { ShowUIError(registration.Message); }
                     return false;
                 }
             }
@@ -325,9 +325,9 @@ namespace V1Installer
                 .FirstOrDefault()?.GetPhysicalAddress().ToString() ?? "UnknownMAC";
         }
 
-        public static async Task Install(Uri installerIri, Action<string> statusUpdate)
+        public static async Task Install(Uri installerUri, Action<string> statusUpdate)
         {
-            var blobContainerClient = new Azure.Storage.Blobs.BlobContainerClient(installerIri);
+            var blobContainerClient = new Azure.Storage.Blobs.BlobContainerClient(installerUri);
             var installerBlob = blobContainerClient.GetBlobs().Where(b => b.Name.Contains(".zip")).OrderByDescending(b => b.Properties.CreatedOn).First();
             var latestVersionNumber = installerBlob.Name.Replace(".zip", "");
             if (MainForm.Instance != null)
@@ -431,7 +431,7 @@ namespace V1Installer
             }
         }
 
-        private static void DisaplyDepartmentsAndRoles()
+        private static void DisplayDepartmentsAndRoles()
         {
             var departments = ApiLoader.LoadData(ApiUrls.DepartmentsApi);
             var roles = ApiLoader.LoadData(ApiUrls.RolesApi);

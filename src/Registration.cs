@@ -52,7 +52,7 @@ namespace V1Installer
                 return;
             }
 
-            if (await Program.ValidateInstallWithLicenseKeyDeparmentAndRole(txtLicense.Text, cmbDepartment.Text, cmbRole.Text, txtEmail.Text, null, null, null, null, cli: false))
+            if (await Program.ValidateInstallWithLicenseKeyDepartmentAndRole(txtLicense.Text, cmbDepartment.Text, cmbRole.Text, txtEmail.Text, null, null, null, null, cli: false))
             {
                 var downloadProcessing = new DownloadProcessing(false);
                 MainForm.Instance.ShowWindow(downloadProcessing, downloadProcessing.FormSize);
