@@ -47,7 +47,7 @@ namespace V1Installer
 
             // Visual styles are kept only for the system background, so a custom BackColor
             // actually shows.
-            btn.UseVisualStyleBackColor = btn.BackColor == SystemColors.Control ? true : false;
+            btn.UseVisualStyleBackColor = btn.BackColor == SystemColors.Control;
 
             return btn;
         }

@@ -67,7 +67,7 @@ namespace V1Installer
                     {
                         Globals.DeleteAfterUninstall = true;
                     }
-                    var result = Uninstall().Result;
+                    Uninstall().Wait();
                     Write("Uninstall Complete");
                 })
                 .WithParsed<UpdateOptions>(options =>
@@ -306,16 +306,14 @@ namespace V1Installer
         {
             HttpContent httpContent = new StringContent(JsonConvert.SerializeObject(new { regId }), Encoding.UTF8, "application/json");
             var response = await ApiUrls.ApiClient.PostAsync(ApiUrls.ValidateRegistrationApi, httpContent);
-            var result = JsonConvert.DeserializeObject<ApiResponse<bool>>(await response.Content.ReadAsStringAsync());
-            return result;
+            return JsonConvert.DeserializeObject<ApiResponse<bool>>(await response.Content.ReadAsStringAsync());
         }
 
         public static async Task<RegistrationResponse> ApiPostRegister(string enteredLicenseKey, string enteredDepartment, string enteredRole, string enteredEmail, string enteredTrialName, string enteredTrialCompany, string enteredTrialAddress, string enteredTrialAgreementUrl)
         {
             HttpContent httpContent = new StringContent(JsonConvert.SerializeObject(new { enteredLicenseKey, enteredDepartment, enteredRole, enteredEmail, Environment.UserName, MachineName = Environment.MachineName + "-" + GetMacAddress(), enteredTrialName, enteredTrialAddress, enteredTrialCompany, enteredTrialAgreementUrl }), Encoding.UTF8, "application/json");
             var response = await ApiUrls.ApiClient.PostAsync(ApiUrls.RegistrationApi, httpContent);
-            var deserialized = JsonConvert.DeserializeObject<RegistrationResponse>(await response.Content.ReadAsStringAsync());
-            return deserialized;
+            return JsonConvert.DeserializeObject<RegistrationResponse>(await response.Content.ReadAsStringAsync());
         }
         static string GetMacAddress()
         {
@@ -345,10 +343,9 @@ namespace V1Installer
                 var blockBlob = new Azure.Storage.Blobs.Specialized.BlockBlobClient(blobClient.Uri);
 
                 var cts = new CancellationTokenSource();
-                var ct = cts.Token;
                 var download = blockBlob.DownloadToAsync(dl);
                 await Task.WhenAny(
-                PrintTime(DateTime.Now, ct, "Version " + latestVersionNumber + " Downloading - ", statusUpdate),
+                PrintTime(DateTime.Now, cts.Token, "Version " + latestVersionNumber + " Downloading - ", statusUpdate),
                 download);
                 cts.Cancel();
                 await download;
