@@ -65,7 +65,7 @@ namespace V1Installer
             {
                 picturebox.BackgroundImageLayout = ImageLayout.Zoom;
 
-                picturebox.Location = new System.Drawing.Point(9, 9);
+                picturebox.Location = new Point(9, 9);
 
                 picturebox.Margin = new Padding(3, 3, 2, 3);
 

@@ -296,7 +296,7 @@ namespace V1Installer
                 if (cli) { throw e; }
                 else
                 {
-                    System.Windows.Forms.MessageBox.Show("An error occurred: " + e.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    MessageBox.Show("An error occurred: " + e.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
             }
             return false;
@@ -339,7 +339,7 @@ namespace V1Installer
                 //download installer 
                 statusUpdate("Version " + latestVersionNumber + " Downloading");
                 var blobClient = blobContainerClient.GetBlobClient(installerBlob.Name);
-                var dl = System.IO.Path.GetTempFileName();
+                var dl = Path.GetTempFileName();
                 var blockBlob = new Azure.Storage.Blobs.Specialized.BlockBlobClient(blobClient.Uri);
 
                 var cts = new CancellationTokenSource();
@@ -443,10 +443,10 @@ namespace V1Installer
 
         private static void DeleteThisExe()
         {
-            var file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.IO.Path.GetRandomFileName() + ".cmd");
+            var file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".cmd");
             var pathtodelete = Application.ExecutablePath;
 
-            System.IO.StreamWriter cmdDeleteMyself = new System.IO.StreamWriter(file);
+            StreamWriter cmdDeleteMyself = new StreamWriter(file);
 
             cmdDeleteMyself.WriteLine(":Repeat");
             cmdDeleteMyself.WriteLine("del \"" + pathtodelete + "\"");
@@ -454,12 +454,12 @@ namespace V1Installer
             cmdDeleteMyself.WriteLine("del \"" + file + "\"");
             cmdDeleteMyself.Close();
 
-            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo()
+            Process.Start(new ProcessStartInfo()
             {
                 CreateNoWindow = true,
                 UseShellExecute = false,
                 FileName = file,
-                WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden
+                WindowStyle = ProcessWindowStyle.Hidden
             });
         }
 
