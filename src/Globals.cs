@@ -33,6 +33,11 @@ namespace V1Installer
         public static string BundlePathAllUsers => Path.Combine(PluginPathAllUsers, BundleName);
 
         /// <summary>
+        /// Where an install for all users copies this program as its uninstaller.
+        /// </summary>
+        public static string UninstallerPathAllUsers => PluginPathAllUsers + "\\" + Path.GetFileName(AssemblyPath);
+
+        /// <summary>
         /// The bundle folder of the scope that this run does not install to.
         /// </summary>
         public static string UnusedBundlePath => IsAllUsers ? BundlePathCurrentUser : BundlePathAllUsers;

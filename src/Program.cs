@@ -168,7 +168,7 @@ namespace V1Installer
         {
             var registrationId = GetKey();
             await DeleteBundlePaths();
-            UpdateUninstaller(Globals.PluginPathAllUsers + "\\" + Path.GetFileName(Globals.AssemblyPath), null, true, Globals.IsAllUsers);
+            UpdateUninstaller(Globals.UninstallerPathAllUsers, null, true, Globals.IsAllUsers);
 
             if (Globals.DeleteAfterUninstall)
             {
@@ -199,7 +199,7 @@ namespace V1Installer
 
             try
             {
-                File.Delete(Globals.PluginPathAllUsers + "\\" + Path.GetFileName(Globals.AssemblyPath));
+                File.Delete(Globals.UninstallerPathAllUsers);
             }
             catch
             {
